@@ -11,6 +11,11 @@ public class SpriteGroup : MonoBehaviour
     // スプライト群
     [SerializeField] private List<SpriteRenderer> groups = new List<SpriteRenderer>();
 
+    // 色情報をスプライト群に反映
+    private void Update()
+    {
+        SetSpriteGroupColor(color);
+    }
 
     // スプライト群の色情報設定
     private void SetSpriteGroupColor(Color value)

@@ -82,10 +82,8 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
             float delaysub = Time.realtimeSinceStartup - delaytime;
 
             // 遅延時間より前なら
-            if (delaysub <= delay)
+            if (delaysub < 0)
             {
-                // delaytime already includes delay, so this returns until about twice delay has
-                // passed since the first Update.
                 return;
             }
         }
@@ -165,8 +163,8 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
     public void ResetParam()
     {
         isdelay = false;
-        // Sets isstarted to true, so the start time is not taken again on the next run.
-        isstarted = true;
+        // 次の再生で開始時間を取り直す
+        isstarted = false;
     }
 
 }
