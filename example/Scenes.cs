@@ -9,6 +9,7 @@ public static class Scenes
     public static void Register()
     {
         Host.Scene("StageSelect", StageSelect, DescribeStageSelect);
+        Host.Scene("Stage02", Stage02Scene.Build, Inn.Describe);
     }
 
     // The stage select: seven stage buttons with their ruby labels and clear frames, and Home.

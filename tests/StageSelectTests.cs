@@ -3,21 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-// A fresh start of the program, with no save data, for each test.
-public abstract class Fresh
-{
-    protected Fresh()
-    {
-        string prefs = Path.GetTempFileName();
-        File.Delete(prefs);
-        Host.Boot(prefs);
-        CameraFade.IsFadeLock = false;
-        CameraFade.SetCameraActive(false);
-    }
-}
-
 public class StageSelectTests : Fresh
 {
     [Fact]

@@ -281,7 +281,7 @@ public class StageBehavior : MonoBehaviour
             {
                 manager.AllBgUpClose();
                 // 下メニュー表示
-                GetUI.ToolBar.IsToolBarActive(UI.ToolBarType.Bottom, false);
+                GetUI.ToolBar.IsToolBarActive(UI.ToolBarType.Bottom, true);
             }
             
             if (fadeevent != null)
@@ -649,7 +649,8 @@ namespace UI
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         static void Init()
         {
-            
+            // 保存されていなければキャラクターを表示
+            IsChara = (PlayerPrefs.GetInt("ischara", 1) == 1);
         }
 
         /// <summary>

@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+
+namespace EscapeSystem
+{
+    // UIのボタン
+    public class UIButtonObj : MonoBehaviour
+    {
+        // タップ時のイベント
+        public event Action OnEvent;
+
+        // ツールバーのロック中か
+        public bool IsLock { get; set; }
+
+        // 表示するか
+        public bool IsActive
+        {
+            get { return gameObject.activeSelf; }
+            set { gameObject.SetActive(value); }
+        }
+
+        // タップ（ロック中は無効）
+        private void OnClick()
+        {
+            if (!IsLock && OnEvent != null)
+            {
+                OnEvent();
+            }
+        }
+    }
+}
