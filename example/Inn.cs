@@ -48,12 +48,12 @@ public static class Inn
         guest.safeboxs.Add(Host.Tap("開いた金庫", safe, behavior.OnSafeBox, false));
         Host.Tap("テレビ", guestroom, behavior.OnNoneGetItem);
 
-        // The dressing room: shelf, upper and lower lockers, the fan, the door to the bath.
+        // The dressing room: shelf (opened in the room, its inside a close-up), upper and lower lockers, the fan, the door to the bath.
         StageBehavior.DressingRoom dressing = Host.Field<StageBehavior.DressingRoom>(behavior, "dressingroom");
         GameObject dressingroom = Host.Get("2Fの脱衣所");
-        GameObject dshelf = CloseUp("棚", "脱衣所の棚", dressingroom, behavior);
-        dressing.shelfs.Add(Host.Tap("閉じた棚", dshelf, behavior.OnBgC_Shelf));
-        dressing.shelfs.Add(Host.Tap("開いた棚", dshelf, behavior.OnBgC_Shelf, false));
+        dressing.shelfs.Add(Host.Tap("棚", dressingroom, behavior.OnBgC_Shelf));
+        dressing.shelfs.Add(Host.Tap("開いた棚", dressingroom, () => behavior.OnBgUpShow("脱衣所の棚"), false));
+        Host.Make("脱衣所の棚", dressingroom, false);
         string[] sides = { "上", "下" };
         for (int i = 0; i < 2; i++)
         {
@@ -86,6 +86,16 @@ public static class Inn
     {
         Host.Tap(name, room, () => behavior.OnBgUpShow(closeup));
         return Host.Make(closeup, room, false);
+    }
+
+    // One of a pair of doors fading open; the scene calls the stage back from one of them only.
+    public static TweenExtension.TweenObject Door(string name, GameObject room, params System.Action[] finish)
+    {
+        GameObject door = Host.Make(name, room);
+        door.AddComponent<Collider2D>().enabled = false;
+        TweenExtension.TweenObject tween = Host.Tween<TweenExtension.TweenObject>(door, finish);
+        tween.to = 0f;
+        return tween;
     }
 
     // The UI: toolbar (item frames and character switch above; back and location below), text
@@ -234,6 +244,10 @@ public static class Inn
         foreach (Text3DLock keypad in Host.Objects.Select(o => o.GetComponent<Text3DLock>()).Where(l => l != null && l.gameObject.activeInHierarchy))
         {
             yield return "keypad " + keypad.name + ": " + keypad.Value + (keypad.IsAnswer ? " (solved)" : "");
+        }
+        foreach (SpriteLock dials in Host.Objects.Select(o => o.GetComponent<SpriteLock>()).Where(l => l != null && l.gameObject.activeInHierarchy))
+        {
+            yield return "dials " + dials.name + ": " + string.Join(",", dials.Values) + (dials.IsAnswer ? " (solved)" : "");
         }
         yield return "clear panel: " + (Host.Get("クリアパネル").activeSelf ? "shown" : "none");
         yield return "can tap: " + string.Join(" ", Host.Objects.Where(o => o.GetComponent<BgObjEvent>() != null && Host.Tappable(o)).Select(o => o.name));

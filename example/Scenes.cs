@@ -10,6 +10,8 @@ public static class Scenes
     {
         Host.Scene("StageSelect", StageSelect, DescribeStageSelect);
         Host.Scene("Stage02", Stage02Scene.Build, Inn.Describe);
+        Host.Scene("Stage03", Stage03Scene.Build, Inn.Describe);
+        Host.Scene("Stage04", Stage04Scene.Build, Inn.Describe);
     }
 
     // The stage select: seven stage buttons with their ruby labels and clear frames, and Home.

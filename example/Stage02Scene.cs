@@ -17,7 +17,7 @@ public static class Stage02Scene
         item.paper = Host.Tap("丸められた紙", Host.Get("2Fの客室"), stage.OnGetPaper);
         item.toothbrush = Host.Tap<UpObjEvent>("歯ブラシの袋", Host.Get("開いた棚1"), stage.OnGetToothBrush_Bag);
         item.driver = Host.Tap<UpObjEvent>("ドライバー", Host.Get("開いた金庫"), stage.OnGetDriver);
-        item.dentifrice = Host.Tap("歯磨き粉のチューブ", Host.Get("開いた棚"), stage.OnGetDentifrice);
+        item.dentifrice = Host.Tap("歯磨き粉のチューブ", Host.Get("脱衣所の棚"), stage.OnGetDentifrice);
 
         // The tanuki: its belly close-up holds the screwed cover, and under it the keys and switch.
         GameObject tanuki = Inn.CloseUp("狸", "狸のお腹", hall, behavior);

@@ -848,6 +848,12 @@ namespace UnityEngine
                 calls.Add(call);
             }
 
+            // 関数を全て解除
+            public void RemoveAllListeners()
+            {
+                calls.Clear();
+            }
+
             // 実行
             public void Invoke()
             {

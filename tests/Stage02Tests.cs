@@ -16,7 +16,7 @@ public class Stage02Tests : Fresh
     private static readonly string[] Paste =
     {
         "move 2F 客室", "tap 戸棚", "tap 棚の戸1", "tap 歯ブラシの袋", "tap 袋を開ける", "tap テキスト", "tap 戻る",
-        "move 2F 脱衣所", "tap 棚", "tap 閉じた棚", "tap 歯磨き粉のチューブ", "tap 戻る", "item 歯ブラシ", "tap ブラシ", "tap テキスト",
+        "move 2F 脱衣所", "tap 棚", "tap 開いた棚", "tap 歯磨き粉のチューブ", "tap 戻る", "item 歯ブラシ", "tap ブラシ", "tap テキスト",
     };
 
     [Fact]
@@ -89,12 +89,15 @@ public class Stage02Tests : Fresh
         Play("tap 戻る");
         Assert.Equal(1f, Host.Get("お土産").GetComponent<SpriteRenderer>().color.a);
         Play("move 2F 脱衣所");
-        foreach (string[] furniture in new[] { new[] { "棚", "閉じた棚", "開いた棚" }, new[] { "ロッカー上", "閉じたロッカー上", "開いたロッカー上" }, new[] { "ロッカー下", "閉じたロッカー下", "開いたロッカー下" } })
+        foreach (string[] furniture in new[] { new[] { "ロッカー上", "閉じたロッカー上", "開いたロッカー上" }, new[] { "ロッカー下", "閉じたロッカー下", "開いたロッカー下" } })
         {
             Assert.Contains("can tap: " + furniture[2], Play("tap " + furniture[0], "tap " + furniture[1]));
             Assert.Contains("close-ups: none", Play("tap 戻る"));
             Assert.True(Host.Get(furniture[1]).activeSelf);
         }
+        Play("tap 棚", "tap 開いた棚", "tap 戻る");
+        Assert.True(Host.Get("棚").activeSelf);
+        Assert.False(Host.Get("開いた棚").activeSelf);
         Play("tap 階段を下りる");
         Play("move 1F お土産売場", "tap ガラスケース", "tap 閉じた箱", "tap 戻る");
         Assert.True(Host.Get("閉じた箱").activeSelf);
