@@ -249,6 +249,10 @@ public static class Inn
         {
             yield return "dials " + dials.name + ": " + string.Join(",", dials.Values) + (dials.IsAnswer ? " (solved)" : "");
         }
+        foreach (SpriteCountLock buttons in Host.Objects.Select(o => o.GetComponent<SpriteCountLock>()).Where(l => l != null && l.gameObject.activeInHierarchy))
+        {
+            yield return "buttons " + buttons.name + ": " + string.Join(",", buttons.Values);
+        }
         yield return "clear panel: " + (Host.Get("クリアパネル").activeSelf ? "shown" : "none");
         yield return "can tap: " + string.Join(" ", Host.Objects.Where(o => o.GetComponent<BgObjEvent>() != null && Host.Tappable(o)).Select(o => o.name));
     }

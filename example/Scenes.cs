@@ -12,6 +12,8 @@ public static class Scenes
         Host.Scene("Stage02", Stage02Scene.Build, Inn.Describe);
         Host.Scene("Stage03", Stage03Scene.Build, Inn.Describe);
         Host.Scene("Stage04", Stage04Scene.Build, Inn.Describe);
+        Host.Scene("Stage05", Stage05Scene.Build, Inn.Describe);
+        Host.Scene("Stage06", Stage06Scene.Build, Inn.Describe);
     }
 
     // The stage select: seven stage buttons with their ruby labels and clear frames, and Home.

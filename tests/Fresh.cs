@@ -16,6 +16,12 @@ public abstract class Fresh
         CameraFade.SetCameraActive(false);
     }
 
+    // The commands that play a stage to its clear, as a person types them.
+    protected static string[] Script(string name)
+    {
+        return File.ReadAllLines(Path.Combine("Scripts", name));
+    }
+
     // Types the commands and returns all that the host printed.
     protected static string Play(params string[] commands)
     {

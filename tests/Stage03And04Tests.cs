@@ -5,11 +5,6 @@ using Xunit;
 
 public class Stage03And04Tests : Fresh
 {
-    private static string[] Script(string name)
-    {
-        return File.ReadAllLines(Path.Combine("Scripts", name));
-    }
-
     [Fact]
     public void StageThreeIsPlayedToItsClear()
     {
