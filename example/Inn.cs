@@ -171,7 +171,7 @@ public static class Inn
     // The items held, in their frames (null for an empty frame).
     private static List<ItemInfo> Items
     {
-        get { return Host.Field<List<ItemInfo>>(Object.FindObjectOfType<ItemManager>(), "items"); }
+        get { return Host.Field<List<ItemInfo>>(Manager.GetItem, "items"); }
     }
 
     // The close-ups open, the top one last.

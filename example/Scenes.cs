@@ -14,6 +14,7 @@ public static class Scenes
         Host.Scene("Stage04", Stage04Scene.Build, Inn.Describe);
         Host.Scene("Stage05", Stage05Scene.Build, Inn.Describe);
         Host.Scene("Stage06", Stage06Scene.Build, Inn.Describe);
+        Host.Scene("Stage07", Stage07Scene.Build, Stage07Scene.Describe);
     }
 
     // The stage select: seven stage buttons with their ruby labels and clear frames, and Home.

@@ -8,8 +8,18 @@ public abstract class UITweener : MonoBehaviour
     // 動作時間
     public float duration = 1f;
 
+    // 再生の仕方
+    public enum Style
+    {
+        Once,
+        PingPong,
+    }
+
     // 終了時のイベント
     public UnityEvent onFinished;
+
+    // 再生の仕方（PingPong は端で折り返して止まらない）
+    public Style style = Style.Once;
 
     // 進み具合（0 から 1）
     private float factor;
@@ -24,6 +34,11 @@ public abstract class UITweener : MonoBehaviour
         OnUpdate(factor);
         if (factor == (forward ? 1f : 0f))
         {
+            if (style == Style.PingPong)
+            {
+                forward = !forward;
+                return;
+            }
             enabled = false;
             onFinished.Invoke();
         }
