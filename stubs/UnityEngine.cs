@@ -147,12 +147,6 @@ namespace UnityEngine
         {
             components.OfType<MonoBehaviour>().ToList().ForEach(b => Engine.Call(b, methodName));
         }
-
-        // アクティブなオブジェクトを名前で探す
-        public static GameObject Find(string name)
-        {
-            return Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
     }
 
     // コンポーネント
@@ -358,7 +352,7 @@ namespace UnityEngine
         public Events.UnityEvent onFinished;
 
         // 再生中か
-        public bool isPlaying { get; private set; }
+        private bool isplaying;
 
         // 再生が終わる時間
         private float end;
@@ -366,16 +360,16 @@ namespace UnityEngine
         // 再生
         public void Play()
         {
-            isPlaying = true;
+            isplaying = true;
             end = Time.time + length;
         }
 
         // 終了の確認
         private void Update()
         {
-            if (isPlaying && Time.time >= end)
+            if (isplaying && Time.time >= end)
             {
-                isPlaying = false;
+                isplaying = false;
                 onFinished.Invoke();
             }
         }
@@ -477,13 +471,7 @@ namespace UnityEngine
     public static class Random
     {
         // 乱数生成器
-        private static System.Random random = new System.Random();
-
-        // 種の設定
-        public static void InitState(int seed)
-        {
-            random = new System.Random(seed);
-        }
+        private static readonly System.Random random = new System.Random();
 
         // 整数の乱数（max は含まない）
         public static int Range(int min, int max)
@@ -546,13 +534,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Values[key] = value;
-            Save();
-        }
-
-        // 全削除
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
 

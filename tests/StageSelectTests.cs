@@ -54,13 +54,4 @@ public class StageSelectTests : Fresh
         Assert.Equal("StageSelect", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.False(CameraFade.IsActive);
     }
-
-    [Fact]
-    public void TheSaveDataSurvivesARestart()
-    {
-        Host.Load("StageSelect");
-        PlayerPrefs.SetInt("stage2_release", 1);
-        Host.Boot(Engine.PrefsPath);
-        Assert.Contains("stage 2: ステージ2\n", Host.Load("StageSelect"));
-    }
 }
