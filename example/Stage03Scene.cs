@@ -8,7 +8,6 @@ public static class Stage03Scene
     public static void Build()
     {
         Stage03 stage = Inn.Build<Stage03>();
-        StageBehavior behavior = stage.GetComponent<StageBehavior>();
         Stage03.Item item = Host.Field<Stage03.Item>(stage, "item");
         GameObject room = Host.Get("2Fの脱衣所");
 
