@@ -44,6 +44,16 @@ public class Stage07Tests : Fresh
     }
 
     [Fact]
+    public void BackInTheBathClosesTheCloseUpFirstThenLeavesTheBath()
+    {
+        Host.Load("Stage07");
+        string closed = Play("tap テキスト", "move 2F_1 浴室", "tap 湯船", "tap 戻る");
+        Assert.Contains("close-ups: none", closed);
+        Assert.DoesNotContain("room: 2Fの脱衣所", closed);
+        Assert.Contains("room: 2Fの脱衣所", Play("tap 戻る"));
+    }
+
+    [Fact]
     public void TheDoorLockRefusesTheWrongCode()
     {
         Host.Load("Stage07");

@@ -100,8 +100,8 @@ namespace EscapeSystem
             // UIオブジェクトを全て初期化
             GetUIManager.Init(this);
 
-            // 戻るボタンで拡大背景を閉じる
-            GetToolBar.Bottombar.back.OnEvent += OnBgUpClose;
+            // 戻るボタンで拡大背景を閉じる（閉じたタップでは部屋を戻らない）
+            GetToolBar.Bottombar.back.OnFirstEvent = BackBgUpClose;
 
             yield break;
         }
@@ -171,6 +171,14 @@ namespace EscapeSystem
             {
                 OnBgCloseEvent(bgtag);
             }
+        }
+
+        // 拡大背景を開いていれば一番上を閉じる
+        private bool BackBgUpClose()
+        {
+            bool isbgup = IsBgUp;
+            OnBgUpClose();
+            return isbgup;
         }
 
         // 拡大背景を全て閉じる

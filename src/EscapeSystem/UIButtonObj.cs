@@ -8,6 +8,8 @@ namespace EscapeSystem
     {
         // タップ時のイベント
         public event Action OnEvent;
+        // タップ時に先に呼ぶ処理（trueならOnEventは呼ばない）
+        public Func<bool> OnFirstEvent;
 
         // ツールバーのロック中か
         public bool IsLock { get; set; }
@@ -22,7 +24,10 @@ namespace EscapeSystem
         // タップ（ロック中は無効）
         private void OnClick()
         {
-            if (!IsLock && OnEvent != null)
+            if (IsLock || (OnFirstEvent != null && OnFirstEvent()))
+                return;
+
+            if (OnEvent != null)
             {
                 OnEvent();
             }
