@@ -215,11 +215,11 @@ public static class Inn
     {
         if (Manager == null || !rooms.Contains(level + "の" + room))
         {
-            return "no way to " + level + "の" + room + " here";
+            return "no way to " + level + "の" + room + " here" + (Manager == null ? "" : "; move takes: " + string.Join(", ", rooms.Select(r => r.Replace("の", " "))));
         }
-        if (Manager.IsEventLock)
+        if (Manager.IsEventLock || !Manager.GetToolBar.Bottombar.bar.activeSelf)
         {
-            return "the arrows do not answer: input is locked";
+            return "the arrows do not answer: " + (Manager.IsEventLock ? "input is locked" : "the toolbar is hidden");
         }
         CoroutineCommon.Start(Manager.GetComponent<StageBehavior>().IMoveBg(level, room));
         return null;
@@ -254,6 +254,27 @@ public static class Inn
             yield return "buttons " + buttons.name + ": " + string.Join(",", buttons.Values);
         }
         yield return "clear panel: " + (Host.Get("クリアパネル").activeSelf ? "shown" : "none");
-        yield return "can tap: " + string.Join(" ", Host.Objects.Where(o => o.GetComponent<BgObjEvent>() != null && Host.Tappable(o)).Select(o => o.name));
+        yield return Host.CanTap(Answers);
+    }
+
+    // What answers a tap now: a room object while input is free, a UI button while unlocked (item
+    // frames aside: `item NAME` taps them), the item close-up's close while one is open, the text
+    // window and the UI's other buttons.
+    private static bool Answers(GameObject obj)
+    {
+        UIButtonObj button = obj.GetComponent<UIButtonObj>();
+        if (button != null)
+        {
+            return !button.IsLock && obj.transform.parent.GetComponent<ItemManager>() == null;
+        }
+        if (obj.GetComponent<BgObjEvent>() != null)
+        {
+            return !Manager.IsEventLock;
+        }
+        if (obj.transform.parent.GetComponent<UpScreenManager>() != null)
+        {
+            return Manager.GetUpScreen.GetUpObjTag != "";
+        }
+        return obj.GetComponent<Touch>() != null || obj.GetComponent<TextWindow>() != null;
     }
 }

@@ -42,6 +42,6 @@ public static class Scenes
     {
         return Enumerable.Range(1, 7).Select(i => "stage " + i + ": " + Host.Get("ruby_" + i).GetComponent<UILabel>().text
             + (Host.Tappable(Host.Get("stage_" + i)) ? "" : " (locked)")
-            + (Host.Get("cleared_" + i).activeSelf ? " [cleared]" : ""));
+            + (Host.Get("cleared_" + i).activeSelf ? " [cleared]" : "")).Append(Host.CanTap(o => true));
     }
 }

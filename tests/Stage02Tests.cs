@@ -91,7 +91,7 @@ public class Stage02Tests : Fresh
         Play("move 2F 脱衣所");
         foreach (string[] furniture in new[] { new[] { "ロッカー上", "閉じたロッカー上", "開いたロッカー上" }, new[] { "ロッカー下", "閉じたロッカー下", "開いたロッカー下" } })
         {
-            Assert.Contains("can tap: " + furniture[2], Play("tap " + furniture[0], "tap " + furniture[1]));
+            Assert.Contains("can tap: 戻る キャラ切替 " + furniture[2], Play("tap " + furniture[0], "tap " + furniture[1]));
             Assert.Contains("close-ups: none", Play("tap 戻る"));
             Assert.True(Host.Get(furniture[1]).activeSelf);
         }
