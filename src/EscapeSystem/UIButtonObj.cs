@@ -8,6 +8,7 @@ namespace EscapeSystem
     {
         // タップ時のイベント
         public event Action OnEvent;
+
         // タップ時に先に呼ぶ処理（trueならOnEventは呼ばない）
         public Func<bool> OnFirstEvent;
 
