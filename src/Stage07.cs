@@ -43,7 +43,7 @@ public class Stage07 : BaseGameManager
     /// <summary>
     /// Guards that keep the door sequence from running twice when several door tweens call back.
     /// </summary>
-    private bool isdooropen, istest;
+    private bool isdooropen, isdoorfinish;
 
     public Stage07_UI st7_ui{ get; private set; }
 
@@ -497,9 +497,9 @@ public class Stage07 : BaseGameManager
         EventLock( UI.ToolBarType.All , true );
 
         // Several door tweens call this, but the results scene loads only once.
-        if ( !istest )
+        if ( !isdoorfinish )
         {
-            istest = true;
+            isdoorfinish = true;
 
             StartCoroutine( IDoorTweenFinish() );
         }
