@@ -118,7 +118,6 @@ namespace UI.StageSelect
             }
 
             // クリアタグ作成
-            string lastst_release_tag = PublicMethod.StringBuild("stage", selectobjs.buttons.Count, "_release");
             // The loop handles clear frames 0 to Count-2; the last stage's frame is set here
             // because the loop's index stops one short.
             string lastst_clear_tag = PublicMethod.StringBuild("stage", selectobjs.buttons.Count, "_clear");
