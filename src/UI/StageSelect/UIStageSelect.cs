@@ -77,27 +77,27 @@ namespace UI.StageSelect
                 int stagid = i;
 
                 // ステージ番号
-                int relaese_stagid = stagid + 1;
+                int release_stagid = stagid + 1;
 
                 // Button i is unlocked by the "stageN_release" flag of stage i+1, so index 0 is
                 // skipped and always left enabled.
-                if (relaese_stagid <= selectobjs.buttons.Count)
+                if (release_stagid <= selectobjs.buttons.Count)
                 {
                     // 解放タグ作成
-                    string releasetag = PublicMethod.StringBuild("stage", relaese_stagid, "_release");
+                    string releasetag = PublicMethod.StringBuild("stage", release_stagid, "_release");
 
                     // 解放フラグ取得
-                    bool isrelase = (PlayerPrefs.GetInt(releasetag, 0) == 1);
+                    bool isrelease = (PlayerPrefs.GetInt(releasetag, 0) == 1);
 
                     // コライダー切り替え
-                    selectobjs.buttons[i].GetCollider2D().enabled = isrelase;
+                    selectobjs.buttons[i].GetCollider2D().enabled = isrelease;
 
                     // Locked buttons have their title replaced by a placeholder with zero spacing
                     // in the set color.
-                    if (!isrelase)
+                    if (!isrelease)
                     {
                         // ステージタイトルオブジェクトの表示非表示切り替え
-                        selectobjs.buttons[i].SetActive(true, isrelase);
+                        selectobjs.buttons[i].SetActive(true, isrelease);
                         // ステージタイトルのルビの間隔調整
                         selectobjs.labels[i].spacingX = 0;
                         selectobjs.labels[i].spacingY = 0;
